@@ -13,21 +13,6 @@ public enum LanguageCode{
 	KO
 }
 
-public interface INamedClip
-{
-	string name {
-		get;
-	}
-
-	AudioClip clip {
-		get;
-	}
-
-	float volume {
-		get;
-	}
-}
-
 /// <summary>
 /// None is the first value, so it is the default for an unset gem color.
 /// </summary>
