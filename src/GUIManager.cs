@@ -376,6 +376,8 @@ public class GUIManager : MonoBehaviour
 
 		_buttonBack.onClick.AddListener(() =>
 		{
+			transform.FindChild("Players").gameObject.SetActive(false);
+			transform.FindChild("PlayersNumber").gameObject.SetActive(true);
 		});
 	}
 

@@ -259,7 +259,8 @@ public class GameController : MonoBehaviour
 		get { return Player.Gold; }
 		set
 		{
-			Player.Gold = value + GoldProduct.GoldToAdd;
+			var gold = value + GoldProduct.GoldToAdd;
+			Player.Gold = gold;
 			GoldProduct.GoldToAdd = 0;
 			var bf = new BinaryFormatter();
 			using (var file = File.Create(Application.persistentDataPath + "/player.player"))
@@ -323,7 +324,17 @@ public class GameController : MonoBehaviour
 	}
 
 	public void startGame()
-	{}
+	{
+		for (int i = 0; i < gui.windows.Count; i++)
+			gui.windows[i].SetActive(false);
+		Board.instance.gameObject.SetActive(true);
+		gui.hud.SetActive(true);
+		SoundManager.PlayMusic(true);
+		isPlaying = true;
+		Board.instance.StartMatch();
+		if (isObjective)
+			gui.startTip.SetActive(true);
+	}
 
 	public void quit()
 	{

@@ -37,6 +37,7 @@ public class NameField : MonoBehaviour
 
     void Start()
     {
+        aiToggle.onValueChanged.AddListener(_toggle);
     }
 
     void _toggle(bool val)

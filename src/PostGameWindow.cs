@@ -18,6 +18,7 @@ public class PostGameWindow : MonoBehaviour {
 		if(GameController.instance.IsMultiplayer)
 			MultiplayerController.Instance.EndGame();
 		GameController.instance.isPost = true;
+		AdController.OnRewarded += AdController_OnRewarded;
 	}
 
 	public void ShowAd(){
@@ -28,6 +29,7 @@ public class PostGameWindow : MonoBehaviour {
 	public void OnDisable()
 	{
 		GameController.instance.isPost = false;
+		AdController.OnRewarded -= AdController_OnRewarded;
 	}
 
 	void AdController_OnRewarded (GoogleMobileAds.Api.Reward obj)
