@@ -90,6 +90,15 @@ public class Board : MonoBehaviour
 		get { return GameController.instance.isPaused || GameController.instance.gui.goPause.activeSelf; }
 	}
 
+	/// <summary>
+	/// With accepting moves on, an action waits until the player accepts it or takes it back.
+	/// </summary>
+	public bool acceptMoves
+	{
+		get { return PlayerPrefs.GetInt("accept", 0) == 1; }
+		set { PlayerPrefs.SetInt("accept", value ? 1 : 0); }
+	}
+
 	public bool cardCross
 	{
 		get { return cross.activeSelf; }
@@ -186,6 +195,9 @@ public class Board : MonoBehaviour
 	/// </summary>
 	public void setTipsActive(bool active)
 	{
+		// The tiles are refreshed at each turn; a hidden board has nothing to show.
+		if (!gameObject.activeInHierarchy)
+			return;
 		foreach (BaseTileView tile in _tiles)
 			tile.isHighlighted = active && map[tile.x, tile.y] == GemColor.None && _hasNeighbour(tile.x, tile.y);
 	}
@@ -253,7 +265,7 @@ public class Board : MonoBehaviour
 		_selected = null;
 		_pickColor(GemColor.None);
 		setTipsActive(GameController.instance.isTipped);
-		if (PlayerPrefs.GetInt("accept", 0) == 1 && !_current.isAI && !_current.isRemote)
+		if (acceptMoves && !_current.isAI && !_current.isRemote)
 		{
 			WaitingForAccept = true;
 			acceptButtons.SetActive(true);
