@@ -23,28 +23,42 @@ public static class Program
 
 	public static void Run(TextReader input, TextWriter output, string dataPath, string server)
 	{
+		Start(output, dataPath, server);
+		string line;
+		while (!Application.quitRequested && (line = input.ReadLine()) != null)
+			Execute(line);
+		Stop();
+	}
+
+	public static void Start(TextWriter output, string dataPath, string server)
+	{
 		_out = output;
 		if (dataPath != null)
 			Application.persistentDataPath = dataPath;
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Scene.Build(server);
 		Frames(3);
-		string line;
-		while (!Application.quitRequested && (line = input.ReadLine()) != null)
+	}
+
+	/// <summary>Runs one command line; a bad one is answered with a message.</summary>
+	public static void Execute(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#"))
+			return;
+		try
 		{
-			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#"))
-				continue;
-			try
-			{
-				Execute(Split(line));
-			}
-			catch (Exception e)
-			{
-				output.WriteLine("error: " + e.Message);
-			}
-			output.Flush();
+			Execute(Split(line));
 		}
+		catch (Exception e)
+		{
+			_out.WriteLine("error: " + e.Message);
+		}
+		_out.Flush();
+	}
+
+	public static void Stop()
+	{
 		foreach (var root in Engine.Roots.ToList())
 			UnityEngine.Object.Destroy(root);
 		Engine.Step(0);
