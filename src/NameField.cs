@@ -72,9 +72,12 @@ public class NameField : MonoBehaviour
         if(charLimit>0)
         {
             // Truncating re-triggers this handler with the shortened text, which then becomes the
-            // player name.
+            // player name; this call stops there.
             if (text.Length > charLimit)
+            {
                 field.text = text.Remove(charLimit);
+                return;
+            }
         }
 
         if(player!=null)
