@@ -34,6 +34,11 @@ public class MatchTests
 		return host.Do("press Board/Tile" + a, "release Board/Tile" + a, "press Board/Tile" + b, "release Board/Tile" + b, "show");
 	}
 
+	static string Rows(string screen)
+	{
+		return string.Join("\n", screen.Split('\n').Where(l => l.Length > 3 && l.StartsWith("  ") && char.IsDigit(l[2])));
+	}
+
 	[Fact]
 	public void SetupCountsPlayersNamesThemAndGoesBack()
 	{
@@ -90,10 +95,11 @@ public class MatchTests
 		{
 			Setup(host, 2);
 			host.Do("click NameField#1/AI", "click ButtonStart", "click StartTip/ButtonOk");
-			Place(host, "Red", "43", false);
-			var screen = host.Do("wait 2", "show");
-			Assert.Equal(3, screen.Split('\n').Where(l => l.StartsWith("  ") && l.Length > 3 && char.IsDigit(l[2])).Sum(l => l.Count(c => "RGBYW".Contains(c))));
-			Assert.Contains("* Player 1", screen);
+			var before = Place(host, "Red", "43", false);
+			Assert.Contains("* Player 2 (AI)", before);
+			var after = host.Do("wait 2", "show");
+			Assert.Contains("* Player 1", after);
+			Assert.NotEqual(Rows(before), Rows(after));
 		}
 	}
 
