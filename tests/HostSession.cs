@@ -65,6 +65,13 @@ sealed class HostSession : IDisposable
 		return System.Enum.Parse(Type(type), value);
 	}
 
+	/// <summary>The active objects' components of the named type, as the engine finds them.</summary>
+	public dynamic[] Find(string type)
+	{
+		var find = Type("UnityEngine.Object").GetMethod("FindObjectsOfType").MakeGenericMethod(Type(type));
+		return ((System.Array)find.Invoke(null, null)).Cast<object>().ToArray();
+	}
+
 	public dynamic Game { get { return Static("GameController", "instance"); } }
 
 	public void Dispose()
