@@ -1,5 +1,6 @@
 // The start: builds the scene, runs the engine stand-in's frame loop and reads commands, one a line,
-// from standard input. GAME_DATA names the data folder, GAME_SERVER the server's host:port.
+// from standard input. GAME_DATA names the data folder, GAME_SERVER the server's host:port,
+// GAME_SPEED how many times faster than the clock the game runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,7 @@ public static class Program
 {
 	const float FrameTime = 1f / 30;
 	static TextWriter _out;
+	static float _speed;
 
 	public static int Main()
 	{
@@ -33,6 +35,9 @@ public static class Program
 	public static void Start(TextWriter output, string dataPath, string server)
 	{
 		_out = output;
+		// GAME_SPEED runs the game that many times faster than the clock; 1 by default.
+		if (!float.TryParse(Environment.GetEnvironmentVariable("GAME_SPEED"), out _speed) || _speed <= 0)
+			_speed = 1;
 		if (dataPath != null)
 			Application.persistentDataPath = dataPath;
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -69,7 +74,7 @@ public static class Program
 		for (int i = 0; i < count && !Application.quitRequested; i++)
 		{
 			Engine.Step(FrameTime);
-			Thread.Sleep(2);
+			Thread.Sleep((int)(FrameTime * 1000 / _speed));
 		}
 	}
 

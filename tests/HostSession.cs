@@ -17,13 +17,14 @@ sealed class HostSession : IDisposable
 	{
 		protected override Assembly Load(AssemblyName name)
 		{
-			return name.Name is "Host" or "Game" or "UnityEngine" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+			if (!(name.Name is "Host" or "Game" or "UnityEngine"))
+				return null;
+			return Assemblies.FirstOrDefault(a => a.GetName().Name == name.Name) ?? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
 		}
 	}
 
 	readonly Context _context = new Context();
 	readonly StringWriter _out = new StringWriter();
-	readonly IDisposable _reflection;
 	readonly Type _program;
 
 	public static string NewDataPath()
@@ -31,20 +32,27 @@ sealed class HostSession : IDisposable
 		return Path.Combine(Path.GetTempPath(), "gems-tests", Guid.NewGuid().ToString("N"));
 	}
 
-	public HostSession(string dataPath, string server = null, Action<HostSession> beforeStart = null)
+	public HostSession(string dataPath, string server = null, Action<HostSession> beforeStart = null, int speed = 30)
 	{
-		_reflection = _context.EnterContextualReflection();
+		Environment.SetEnvironmentVariable("GAME_SPEED", speed.ToString());
+		// The binary formatter caches types by name for the whole process; a new start must not
+		// find the last one's.
+		var names = typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter).Assembly
+			.GetType("System.Runtime.Serialization.Formatters.Binary.NameCache").GetField("s_ht", BindingFlags.NonPublic | BindingFlags.Static);
+		((System.Collections.IDictionary)names.GetValue(null)).Clear();
 		_program = _context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("Program");
 		beforeStart?.Invoke(this);
-		_program.GetMethod("Start").Invoke(null, new object[] { _out, dataPath, server });
+		using (_context.EnterContextualReflection())
+			_program.GetMethod("Start").Invoke(null, new object[] { _out, dataPath, server });
 	}
 
 	/// <summary>Runs the lines and returns what they printed.</summary>
 	public string Do(params string[] lines)
 	{
 		int start = _out.GetStringBuilder().Length;
-		foreach (var line in lines)
-			_program.GetMethod("Execute", new[] { typeof(string) }).Invoke(null, new object[] { line });
+		using (_context.EnterContextualReflection())
+			foreach (var line in lines)
+				_program.GetMethod("Execute", new[] { typeof(string) }).Invoke(null, new object[] { line });
 		return _out.ToString().Substring(start);
 	}
 
@@ -76,7 +84,7 @@ sealed class HostSession : IDisposable
 
 	public void Dispose()
 	{
-		_program.GetMethod("Stop").Invoke(null, null);
-		_reflection.Dispose();
+		using (_context.EnterContextualReflection())
+			_program.GetMethod("Stop").Invoke(null, null);
 	}
 }

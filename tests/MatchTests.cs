@@ -12,13 +12,16 @@ public class MatchTests
 		return host.Do("click " + mode, "show");
 	}
 
-	/// <summary>Gives the first player the straight card (Red/Green, five in a row).</summary>
+	/// <summary>Gives the first player the straight card (Red/Green, five in a row), the others the next cards.</summary>
 	static void StraightCardForFirst(HostSession host)
 	{
 		var game = host.Game;
-		var straight = System.Array.CreateInstance(host.Type("Card"), 1);
-		straight.SetValue(game.deck.cards[0], 0);
-		game.players[0].cards = (dynamic)straight;
+		for (int i = 0; i < ((System.Array)game.players).Length; i++)
+		{
+			var cards = System.Array.CreateInstance(host.Type("Card"), 1);
+			cards.SetValue(game.deck.cards[i], 0);
+			game.players[i].cards = (dynamic)cards;
+		}
 	}
 
 	static string Place(HostSession host, string color, string tile, bool turnWindow = true)

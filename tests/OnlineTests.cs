@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>Job 11 and the post-game rewards of job 7: online play against the server's stand-in.</summary>
+public class OnlineTests
+{
+	static Server StartServer(string saveFile, int roomSize = 2, int botWaitMs = 300)
+	{
+		var server = new Server { RoomSize = roomSize, BotWaitMs = botWaitMs, TurnTimeMs = 3000, DeckSize = 1, SaveFile = saveFile };
+		server.Start(0);
+		return server;
+	}
+
+	static HostSession Connect(string data, Server server, string nick = "Alice")
+	{
+		var host = new HostSession(data, "127.0.0.1:" + server.Port, speed: 4);
+		host.Do("click ButtonSettings", "type Nick " + nick, "click ButtonReturn", "click ButtonOnline");
+		return host;
+	}
+
+	/// <summary>Closes the windows that wait for this player until the ranking shows.</summary>
+	static string PlayToTheEnd(params HostSession[] hosts)
+	{
+		for (int i = 0; i < 60; i++)
+		{
+			foreach (var host in hosts)
+			{
+				var screen = host.Do("show");
+				if (screen.Contains("[LeaderBoard]"))
+					return screen;
+				if (screen.Contains("[StartTip]"))
+					host.Do("click StartTip/ButtonOk");
+				if (screen.Contains("[TurnWindow]"))
+					host.Do("click TurnWindow/ButtonOk");
+				host.Do("wait 0.5");
+			}
+		}
+		throw new Exception("the match did not end");
+	}
+
+	[Fact]
+	public void SavedProgressLoadsAndAWonMatchAgainstABotGivesXpAndTheLevelUpGold()
+	{
+		var data = HostSession.NewDataPath();
+		var save = Path.Combine(data, "server.json");
+		var server = StartServer(save);
+		string id;
+		using (var host = Connect(data, server))
+		{
+			host.Do("wait 0.5");
+			id = (string)host.Game.Player.ID;
+			Assert.NotNull(id);
+		}
+		server.Stop();
+		var saved = JObject.Parse(File.ReadAllText(save));
+		saved[id]["exp"] = 98;
+		saved[id]["gold"] = 70;
+		File.WriteAllText(save, saved.ToString());
+		server = StartServer(save);
+		using (var host = Connect(data, server))
+		{
+			host.Do("wait 0.2");
+			Assert.Equal(98, (int)host.Game.Player.Experience);
+			var screen = PlayToTheEnd(host);
+			Assert.Contains("Container/Rank/Name: Alice", screen);
+			screen = host.Do("click ButtonContinue", "wait 5", "show");
+			Assert.Contains("Status: Victory!", screen);
+			Assert.Contains("[RewardWindow]\n  Gold: 50 gold\n  LevelUp: Level up!", screen);
+			Assert.Equal(103, (int)host.Game.Player.Experience);
+			Assert.Equal(120, (int)host.Game.Player.Gold);
+			host.Do("click RewardWindow/ButtonOk", "click PostScreen/ButtonAd", "wait 4");
+			Assert.Equal(108, (int)host.Game.Player.Experience);
+			Assert.DoesNotContain("ButtonAd", host.Do("show"));
+			Assert.Contains("[Menu]", host.Do("click PostScreen/ButtonContinue", "show"));
+		}
+		Assert.Equal(108, (int)JObject.Parse(File.ReadAllText(save))[id]["exp"]);
+		server.Stop();
+	}
+
+	[Fact]
+	public void PromoPacksBoughtOnTheDeviceAddTheirGoldToSavedProgress()
+	{
+		var data = HostSession.NewDataPath();
+		var server = StartServer(Path.Combine(data, "server.json"), botWaitMs: 60000);
+		using (var host = Connect(data, server))
+			host.Do("wait 0.5");
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"purchased_gold_promo1\": 1}");
+		using (var host = Connect(data, server))
+		{
+			var screen = host.Do("wait 0.5", "show");
+			Assert.Contains("[RewardWindow]\n  Gold: 500 gold", screen);
+			Assert.Equal(550, (int)host.Game.Player.Gold);
+		}
+		server.Stop();
+	}
+
+	[Fact]
+	public void WithoutNetworkOnlyTheNotRespondingScreenShows()
+	{
+		using (var host = new HostSession(HostSession.NewDataPath()))
+		{
+			host.Type("UnityEngine.Application").GetField("internetReachability").SetValue(null, host.Enum("UnityEngine.NetworkReachability", "NotReachable"));
+			var screen = host.Do("click ButtonOnline", "show");
+			Assert.Contains("[NotRespondingScreen]", screen);
+			Assert.Contains("Connectivity: NotReachable", screen);
+			Assert.DoesNotContain("NickWindow", screen);
+			Assert.False(host.Static("SocketController", "IsConnected"));
+		}
+	}
+
+	[Fact]
+	public void NoGameInTimeShowsTheNotRespondingScreen()
+	{
+		var data = HostSession.NewDataPath();
+		var server = StartServer(Path.Combine(data, "server.json"), botWaitMs: 600000);
+		using (var host = Connect(data, server))
+		{
+			Assert.Contains("[WaitingScreen]", host.Do("wait 1", "show"));
+			Assert.Contains("[NotRespondingScreen]", host.Do("wait 60", "show"));
+		}
+		server.Stop();
+	}
+
+	[Fact]
+	public void TwoHostsPlayEachOtherAndADisconnectedPlayerIsSkipped()
+	{
+		var server = StartServer(Path.Combine(HostSession.NewDataPath(), "server.json"), roomSize: 3, botWaitMs: 1500);
+		var alice = Connect(HostSession.NewDataPath(), server, "Alice");
+		var bob = Connect(HostSession.NewDataPath(), server, "Bob");
+		alice.Do("wait 0.5");
+		bob.Do("wait 0.5");
+		alice.Do("wait 8");
+		var screen = bob.Do("wait 0.5", "show");
+		Assert.Contains("Alice (remote)", screen);
+		Assert.Contains("(AI)", screen);
+		bob.Dispose();
+		alice.Do("wait 0.5");
+		Assert.Contains("Bob (remote) disconnected", alice.Do("show"));
+		for (int i = 0; i < 8; i++)
+		{
+			screen = alice.Do("show");
+			Assert.DoesNotContain("* Bob", screen);
+			if (screen.Contains("[LeaderBoard]"))
+				break;
+			alice.Do("click TurnWindow/ButtonOk", "click StartTip/ButtonOk", "wait 1");
+		}
+		alice.Dispose();
+		server.Stop();
+	}
+}
