@@ -26,6 +26,12 @@ public class I18N : MonoBehaviour
 		_load();
 	}
 
+	void Start()
+	{
+		// The texts that wait for a language get the saved one.
+		gameLang = _lang;
+	}
+
 	public LanguageCode gameLang
 	{
 		get { return _lang; }

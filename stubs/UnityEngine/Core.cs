@@ -50,7 +50,6 @@ namespace UnityEngine
 		internal List<Component> comps = new List<Component>();
 		bool _active = true;
 		public int layer;
-		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
 		public GameObject() : this("New Game Object") { }
@@ -96,7 +95,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return comps.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return comps.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return comps.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -120,12 +118,10 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } }
 		internal override string GetName() { return gameObject != null ? gameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (gameObject != null) gameObject.name = value; else base.SetName(value); }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -148,7 +144,6 @@ namespace UnityEngine
 				if (value) Engine.Enable(this); else Engine.Disable(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return live; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -162,7 +157,6 @@ namespace UnityEngine
 			return c;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
 	}
 
 	public class ScriptableObject : Object
@@ -224,7 +218,6 @@ namespace UnityEngine
 			get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
 			set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
@@ -372,7 +365,7 @@ namespace UnityEngine
 			var t = (Transform)source.transform.ShallowClone();
 			t.children = new List<Transform>();
 			t._parent = null;
-			var g = new GameObject(t, source.name) { layer = source.layer, tag = source.tag };
+			var g = new GameObject(t, source.name) { layer = source.layer };
 			g.activeSelf = source.activeSelf;
 			map[source] = g;
 			map[source.transform] = t;

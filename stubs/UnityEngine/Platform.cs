@@ -107,7 +107,6 @@ namespace UnityEngine
 			_button = pressed;
 		}
 		public static void PressKey(KeyCode key) { _keys.Add(key); }
-		public static bool GetMouseButton(int button) { return button == 0 && _button; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _up; }
 		public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key); }
@@ -118,7 +117,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("warning: " + message); }
-		public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine("exception: " + e); }
 	}
 
@@ -181,7 +179,7 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			var c = transform.position;
-			return new Ray(new Vector3(c.x + (p.x - Screen.width / 2f) / PixelsPerUnit, c.y, c.z + (p.y - Screen.height / 2f) / PixelsPerUnit), Vector3.down);
+			return new Ray(new Vector3(c.x + (p.x - Screen.width / 2f) / PixelsPerUnit, c.y, c.z + (p.y - Screen.height / 2f) / PixelsPerUnit), -Vector3.up);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 w)
 		{

@@ -94,8 +94,8 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
-		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
+		GameObject _selected;
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { _selected = selected; }
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> results)
 		{
 			for (var t = eventData.pointerCurrentRaycast.gameObject ? eventData.pointerCurrentRaycast.gameObject.transform : null; t != null; t = t.parent)

@@ -45,16 +45,10 @@ namespace GoogleMobileAds.Api
 		public double Amount;
 	}
 
-	public class AdFailedToLoadEventArgs : EventArgs
-	{
-		public string Message;
-	}
-
 	public class RewardBasedVideoAd
 	{
 		public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<Reward> OnAdRewarded;
 		bool _loaded;
 
@@ -62,7 +56,6 @@ namespace GoogleMobileAds.Api
 		{
 			_loaded = !string.IsNullOrEmpty(adUnitId);
 			if (_loaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-			else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "no ad unit id" });
 		}
 		public bool IsLoaded() { return _loaded; }
 		public void Show()
@@ -76,10 +69,8 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		public bool IsLoaded, IsShown;
+		public bool IsShown;
 		public BannerView(string adUnitId, AdSize size, AdPosition position) { }
-		public void LoadAd(AdRequest request) { IsLoaded = true; IsShown = true; }
-		public void Show() { IsShown = true; }
-		public void Hide() { IsShown = false; }
+		public void LoadAd(AdRequest request) { IsShown = true; }
 	}
 }

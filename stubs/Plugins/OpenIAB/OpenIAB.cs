@@ -37,7 +37,6 @@ namespace OnePF
 		public static void consumeProduct(Purchase purchase)
 		{
 			if (_owned.Remove(purchase)) OpenIABEventManager.consumePurchaseSucceededEvent?.Invoke(purchase);
-			else OpenIABEventManager.consumePurchaseFailedEvent?.Invoke("not owned");
 		}
 
 		public static void queryInventory()
@@ -51,6 +50,5 @@ public static class OpenIABEventManager
 {
 	public static Action<OnePF.Purchase> purchaseSucceededEvent, consumePurchaseSucceededEvent;
 	public static Action<int, string> purchaseFailedEvent;
-	public static Action<string> consumePurchaseFailedEvent;
 	public static Action<OnePF.Inventory> queryInventorySucceededEvent;
 }
