@@ -21,6 +21,20 @@ public class OnlineTests
 		return host;
 	}
 
+	/// <summary>Runs the game until the condition holds, as long as the server may take.</summary>
+	static void Until(HostSession host, Func<bool> done)
+	{
+		Until(new[] { host }, done);
+	}
+
+	static void Until(HostSession[] hosts, Func<bool> done)
+	{
+		for (int i = 0; i < 100 && !done(); i++)
+			foreach (var host in hosts)
+				host.Do("wait 0.2");
+		Assert.True(done());
+	}
+
 	/// <summary>Closes the windows that wait for this player until the ranking shows.</summary>
 	static string PlayToTheEnd(params HostSession[] hosts)
 	{
@@ -50,9 +64,8 @@ public class OnlineTests
 		string id;
 		using (var host = Connect(data, server))
 		{
-			host.Do("wait 0.5");
+			Until(host, () => host.Game.Player.ID != null);
 			id = (string)host.Game.Player.ID;
-			Assert.NotNull(id);
 		}
 		server.Stop();
 		var saved = JObject.Parse(File.ReadAllText(save));
@@ -62,8 +75,7 @@ public class OnlineTests
 		server = StartServer(save);
 		using (var host = Connect(data, server))
 		{
-			host.Do("wait 0.2");
-			Assert.Equal(98, (int)host.Game.Player.Experience);
+			Until(host, () => host.Game.Player.Experience == 98);
 			var screen = PlayToTheEnd(host);
 			Assert.Contains("Container/Rank/Name: Alice", screen);
 			screen = host.Do("click ButtonContinue", "wait 5", "show");
@@ -86,13 +98,12 @@ public class OnlineTests
 		var data = HostSession.NewDataPath();
 		var server = StartServer(Path.Combine(data, "server.json"), botWaitMs: 60000);
 		using (var host = Connect(data, server))
-			host.Do("wait 0.5");
+			Until(host, () => File.Exists(Path.Combine(data, "server.json")));
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"purchased_gold_promo1\": 1}");
 		using (var host = Connect(data, server))
 		{
-			var screen = host.Do("wait 0.5", "show");
-			Assert.Contains("[RewardWindow]\n  Gold: 500 gold", screen);
-			Assert.Equal(550, (int)host.Game.Player.Gold);
+			Until(host, () => host.Game.Player.Gold == 550);
+			Assert.Contains("[RewardWindow]\n  Gold: 500 gold", host.Do("show"));
 		}
 		server.Stop();
 	}
@@ -130,15 +141,12 @@ public class OnlineTests
 		var server = StartServer(Path.Combine(HostSession.NewDataPath(), "server.json"), roomSize: 3, botWaitMs: 1500);
 		var alice = Connect(HostSession.NewDataPath(), server, "Alice");
 		var bob = Connect(HostSession.NewDataPath(), server, "Bob");
-		alice.Do("wait 0.5");
-		bob.Do("wait 0.5");
-		alice.Do("wait 8");
-		var screen = bob.Do("wait 0.5", "show");
+		var screen = "";
+		Until(new[] { alice, bob }, () => alice.Do("show").Contains("board") && (screen = bob.Do("show")).Contains("board"));
 		Assert.Contains("Alice (remote)", screen);
 		Assert.Contains("(AI)", screen);
 		bob.Dispose();
-		alice.Do("wait 0.5");
-		Assert.Contains("Bob (remote) disconnected", alice.Do("show"));
+		Until(alice, () => alice.Do("show").Contains("Bob (remote) disconnected"));
 		for (int i = 0; i < 8; i++)
 		{
 			screen = alice.Do("show");
