@@ -84,7 +84,7 @@ public class ProfileTests
 			var screen = host.Do("click ButtonSettings", "click PL", "click ButtonReturn", "show");
 			Assert.Contains("ButtonShop/Text: Sklep", screen);
 			Assert.Contains("ButtonSettings/Text: Ustawienia", screen);
-			Assert.Equal("FontPL", "Font" + host.Static("I18N", "instance").gameLang);
+			Assert.Equal("PL", host.Static("I18N", "instance").gameLang.ToString());
 			host.Do("click ButtonSettings", "click JP");
 			Assert.Equal("FontJP", host.Static("I18N", "instance").customFont.font.name);
 		}
