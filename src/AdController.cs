@@ -18,6 +18,7 @@ public class AdController : MonoBehaviour
 
 	private RewardBasedVideoAd _video;
 	private BannerView _banner;
+	private bool _loadNext;
 
 	void Awake()
 	{
@@ -64,6 +65,17 @@ public class AdController : MonoBehaviour
 
 	void _onVideoClosed(object sender, EventArgs e)
 	{
+		_loadNext = true;
+	}
+
+	/// <summary>
+	/// The next video loads on the frame after the last one closed.
+	/// </summary>
+	void Update()
+	{
+		if (!_loadNext)
+			return;
+		_loadNext = false;
 		_video.LoadAd(RewardedVideo.Request.Build(), RewardedVideo.Id);
 	}
 }

@@ -22,6 +22,7 @@ public class ShopTests
 			screen = host.Do("click MissingGoldPopup/ButtonOk", "click ButtonAdForGold", "show");
 			Assert.Contains("Gold: 100", screen);
 			Assert.Contains("[RewardWindow]\n  Gold: 50 gold", screen);
+			Assert.DoesNotContain("ButtonAdForGold (disabled)", screen);
 			host.Game.Gold = 300;
 			Assert.Contains("Unlock this card for 200 gold?", host.Do("click RewardWindow/ButtonOk", "click SkinRow#3/ButtonBuy", "show"));
 			screen = host.Do("click BuyCardPopup/ButtonBuy", "show");
