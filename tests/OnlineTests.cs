@@ -7,9 +7,10 @@ using Xunit;
 /// <summary>Job 11 and the post-game rewards of job 7: online play against the server's stand-in.</summary>
 public class OnlineTests
 {
-	static Server StartServer(string saveFile, int roomSize = 2, int botWaitMs = 300)
+	/// <summary>A deck of one card gives every player the straight card, so a match ends soon.</summary>
+	static Server StartServer(string saveFile, int roomSize = 2, int botWaitMs = 300, int deckSize = 1)
 	{
-		var server = new Server { RoomSize = roomSize, BotWaitMs = botWaitMs, TurnTimeMs = 3000, DeckSize = 1, SaveFile = saveFile };
+		var server = new Server { RoomSize = roomSize, BotWaitMs = botWaitMs, TurnTimeMs = 3000, DeckSize = deckSize, SaveFile = saveFile };
 		server.Start(0);
 		return server;
 	}
@@ -136,26 +137,35 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void TwoHostsPlayEachOtherAndADisconnectedPlayerIsSkipped()
+	public void TwoHostsPlayEachOtherAndWhenTheRoomsHostLeavesTheOtherPlaysTheBotAndSkipsIt()
 	{
-		var server = StartServer(Path.Combine(HostSession.NewDataPath(), "server.json"), roomSize: 3, botWaitMs: 1500);
+		var server = StartServer(Path.Combine(HostSession.NewDataPath(), "server.json"), roomSize: 3, botWaitMs: 1500, deckSize: 12);
 		var alice = Connect(HostSession.NewDataPath(), server, "Alice");
 		var bob = Connect(HostSession.NewDataPath(), server, "Bob");
+		Until(new[] { alice, bob }, () => alice.Do("show").Contains("board") && bob.Do("show").Contains("board"));
+		Assert.Contains("Alice (remote)", bob.Do("show"));
+		Assert.Contains("Bob (remote)", alice.Do("show"));
+		var leaving = (bool)alice.Static("MultiplayerController", "Instance").IsHost ? alice : bob;
+		var staying = leaving == alice ? bob : alice;
+		var left = leaving == alice ? "Alice" : "Bob";
+		Assert.Contains("(AI) (remote)", staying.Do("show"));
+		leaving.Dispose();
+		Until(staying, () => staying.Do("show").Contains(left + " (remote) disconnected") && staying.Static("MultiplayerController", "Instance").IsHost);
+		Assert.DoesNotContain("(AI) (remote)", staying.Do("show"));
 		var screen = "";
-		Until(new[] { alice, bob }, () => alice.Do("show").Contains("board") && (screen = bob.Do("show")).Contains("board"));
-		Assert.Contains("Alice (remote)", screen);
-		Assert.Contains("(AI)", screen);
-		bob.Dispose();
-		Until(alice, () => alice.Do("show").Contains("Bob (remote) disconnected"));
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < 12 && !screen.Contains("[LeaderBoard]"); i++)
 		{
-			screen = alice.Do("show");
-			Assert.DoesNotContain("* Bob", screen);
-			if (screen.Contains("[LeaderBoard]"))
-				break;
-			alice.Do("click TurnWindow/ButtonOk", "click StartTip/ButtonOk", "wait 1");
+			screen = staying.Do("show");
+			Assert.DoesNotContain("* " + left, screen);
+			staying.Do("click TurnWindow/ButtonOk", "click StartTip/ButtonOk", "wait 1");
 		}
-		alice.Dispose();
+		Assert.True(Rows(screen).Count(c => "RGBY".Contains(c)) > 0);
+		staying.Dispose();
 		server.Stop();
+	}
+
+	static string Rows(string screen)
+	{
+		return string.Concat(screen.Split('\n').Where(l => l.Length > 3 && l.StartsWith("  ") && char.IsDigit(l[2])));
 	}
 }
