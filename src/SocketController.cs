@@ -66,7 +66,8 @@ public class SocketController : MonoBehaviour
 			}
 			catch (Exception e)
 			{
-				Debug.LogWarning("connection: " + e.Message);
+				if (_client == client)
+					Debug.LogWarning("connection: " + e.Message);
 			}
 			_inbox.Enqueue(new JObject { ["event"] = WebEvent.USER_DISCONNECTED });
 		}) { IsBackground = true }.Start();
@@ -74,8 +75,10 @@ public class SocketController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (_client != null)
-			_client.Close();
+		TcpClient client = _client;
+		_client = null;
+		if (client != null)
+			client.Close();
 	}
 
 	public void emit(string eventName, object data)
