@@ -262,7 +262,7 @@ public class Board : MonoBehaviour
 			gemsSwapped = true;
 		}
 		_move = move;
-		_selected = null;
+		deselectTile();
 		_pickColor(GemColor.None);
 		setTipsActive(GameController.instance.isTipped);
 		if (acceptMoves && !_current.isAI && !_current.isRemote)
