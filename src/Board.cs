@@ -43,6 +43,7 @@ public class Board : MonoBehaviour
 	public bool WaitingForAccept { get; private set; }
 	public bool ShowTurn { get; private set; }
 	public float timeLeft { get; private set; }
+	public bool IsOver { get { return _over; } }
 
 	private BaseTileView[,] _tiles;
 	private GemColor _color;

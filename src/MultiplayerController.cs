@@ -156,7 +156,7 @@ public class MultiplayerController : MonoBehaviour
 	void _startTurn(string playerId)
 	{
 		Player player = _find(playerId);
-		if (player == null || !Board.instance.gameObject.activeSelf)
+		if (player == null || !Board.instance.gameObject.activeSelf || Board.instance.IsOver)
 			return;
 		Board.instance.currentPlayer = player;
 		GameController.instance.gui.startGame();

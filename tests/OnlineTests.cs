@@ -77,10 +77,14 @@ public class OnlineTests
 		using (var host = Connect(data, server))
 		{
 			Until(host, () => host.Game.Player.Experience == 98);
-			var screen = PlayToTheEnd(host);
+			PlayToTheEnd(host);
+			// The turn start that the server sends after the last turn must not reopen the turn window.
+			var screen = host.Do("wait 1", "show");
 			Assert.Contains("Container/Rank/Name: Alice", screen);
+			Assert.DoesNotContain("[TurnWindow]", screen);
 			screen = host.Do("click ButtonContinue", "wait 5", "show");
 			Assert.Contains("Status: Victory!", screen);
+			Assert.DoesNotContain("[TurnWindow]", screen);
 			Assert.Contains("[RewardWindow]\n  Gold: 50 gold\n  LevelUp: Level up!", screen);
 			Assert.Equal(103, (int)host.Game.Player.Experience);
 			Assert.Equal(120, (int)host.Game.Player.Gold);
