@@ -34,12 +34,13 @@ namespace UnityEngine
 	{
 		/// <summary>The data folder, from the GAME_DATA setting, else a folder under the user's profile.</summary>
 		public static string persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "gems-party");
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "gem-board-game");
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isPlaying = true;
 		public static int targetFrameRate;
-		public static string bundleIdentifier = "com.honetigames.molusgemsparty";
+		/// <summary>A placeholder; the real id comes from the app's build settings.</summary>
+		public static string bundleIdentifier = "com.example.game";
 		public static bool quitRequested;
 		public static void OpenURL(string url) { Console.WriteLine("open URL: " + url); }
 		public static void Quit() { quitRequested = true; }
