@@ -200,7 +200,7 @@ public class Board : MonoBehaviour
 		if (!gameObject.activeInHierarchy)
 			return;
 		foreach (BaseTileView tile in _tiles)
-			tile.isHighlighted = active && map[tile.x, tile.y] == GemColor.None && _hasNeighbour(tile.x, tile.y);
+			tile.isHighlighted = active && _canPlace(tile);
 	}
 
 	public void deselectTile()
@@ -248,7 +248,7 @@ public class Board : MonoBehaviour
 		if (!string.IsNullOrEmpty(move.color))
 		{
 			GemColor color = (GemColor)Enum.Parse(typeof(GemColor), move.color);
-			if (map[a.x, a.y] != GemColor.None || color == GemColor.None || color == GemColor.White || !_hasNeighbour(a.x, a.y))
+			if (color == GemColor.None || color == GemColor.White || !_canPlace(a))
 				return false;
 			_setGem(a.x, a.y, color, false);
 			gemPlaced = true;
@@ -349,7 +349,7 @@ public class Board : MonoBehaviour
 			: AIController.GetBestMoveStandard(player, board, cards, last[0], last[1], last[2], last[3]);
 		if (move.tile0 == null)
 		{
-			BaseTileView free = _tiles.Cast<BaseTileView>().FirstOrDefault(t => map[t.x, t.y] == GemColor.None && _hasNeighbour(t.x, t.y));
+			BaseTileView free = _tiles.Cast<BaseTileView>().FirstOrDefault(_canPlace);
 			if (free != null)
 			{
 				move.color = player.cards[0].color1.ToString();
@@ -396,7 +396,7 @@ public class Board : MonoBehaviour
 			if (blocked.Contains(_current))
 				cardCross = true;
 		}
-		return _winners.Count > 0 || active.Count(p => !outPlayers.Contains(p)) <= 1 || !_tiles.Cast<BaseTileView>().Any(t => map[t.x, t.y] == GemColor.None && _hasNeighbour(t.x, t.y));
+		return _winners.Count > 0 || active.Count(p => !outPlayers.Contains(p)) <= 1 || !_tiles.Cast<BaseTileView>().Any(_canPlace);
 	}
 
 	/// <summary>
@@ -504,10 +504,14 @@ public class Board : MonoBehaviour
 			&& !(_lastSwap.Contains(a) && _lastSwap.Contains(b));
 	}
 
-	bool _hasNeighbour(int x, int y)
+	/// <summary>
+	/// A gem may go on an empty tile beside a gem.
+	/// </summary>
+	bool _canPlace(BaseTileView tile)
 	{
-		return (x > 0 && map[x - 1, y] != GemColor.None) || (x < size - 1 && map[x + 1, y] != GemColor.None)
-			|| (y > 0 && map[x, y - 1] != GemColor.None) || (y < size - 1 && map[x, y + 1] != GemColor.None);
+		int x = tile.x, y = tile.y;
+		return map[x, y] == GemColor.None && ((x > 0 && map[x - 1, y] != GemColor.None) || (x < size - 1 && map[x + 1, y] != GemColor.None)
+			|| (y > 0 && map[x, y - 1] != GemColor.None) || (y < size - 1 && map[x, y + 1] != GemColor.None));
 	}
 
 	BaseTileView _tile(string name)
