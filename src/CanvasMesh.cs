@@ -9,6 +9,8 @@ public class CanvasMesh : MaskableGraphic {
 	[SerializeField]
 	private Mesh _mesh;
 
+	private Mesh _uiMesh;
+
 	public Mesh Mesh
 	{
 		get{ return _mesh; }
@@ -52,7 +54,10 @@ public class CanvasMesh : MaskableGraphic {
 			rt.localScale = scale;
 		}
 		
-		var m = new Mesh();
+		if (_uiMesh == null)
+			_uiMesh = new Mesh();
+		var m = _uiMesh;
+		m.Clear();
 		
 		var vs = Mesh.vertices;
 		var l = new List<Vector3>();
@@ -60,7 +65,7 @@ public class CanvasMesh : MaskableGraphic {
 		// extents 2x1 give min(100,100)/2 = 50.
 		var f = Mathf.Min(rt.rect.size.x / Mesh.bounds.extents.x, rt.rect.size.y / Mesh.bounds.extents.z) / 2;
 		var t = new Vector3(
-			Mesh.bounds.center.x, 
+			-Mesh.bounds.center.x, 
 			Mesh.bounds.center.z
 			);
 		for (int i = 0; i < vs.Length; i++) {

@@ -91,6 +91,24 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void TheLogoMeshIsCentredInItsRect()
+	{
+		using (var host = new HostSession(HostSession.NewDataPath()))
+		{
+			var vector = host.Type("UnityEngine.Vector3");
+			var vertices = System.Array.CreateInstance(vector, 2);
+			vertices.SetValue(System.Activator.CreateInstance(vector, 1f, 0f, 1f), 0);
+			vertices.SetValue(System.Activator.CreateInstance(vector, 3f, 0f, 2f), 1);
+			dynamic mesh = System.Activator.CreateInstance(host.Type("UnityEngine.Mesh"));
+			mesh.vertices = (dynamic)vertices;
+			host.Find("CanvasMesh")[0].Mesh = mesh;
+			var center = host.Find("UnityEngine.UI.CanvasRenderer")[0].mesh.bounds.center;
+			Assert.Equal(0f, (float)center.x, 3);
+			Assert.Equal(0f, (float)center.y, 3);
+		}
+	}
+
+	[Fact]
 	public void LevelCurveAtItsEdges()
 	{
 		Assert.Equal(0, Player.ExpToNextLevel(0));

@@ -314,6 +314,7 @@ namespace UnityEngine
 				return new Bounds((min + max) / 2, max - min);
 			}
 		}
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; _uvs.Clear(); _triangles = new int[0]; }
 		public void SetVertices(List<Vector3> list) { vertices = list.ToArray(); }
 		public void SetNormals(List<Vector3> list) { normals = list.ToArray(); }
 		public void SetUVs(int channel, List<Vector2> list) { _uvs = list.ToList(); }
