@@ -22,8 +22,8 @@ public class DragSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
     public void OnEndDrag(PointerEventData eventData)
     {
         Magnet.enabled = true;
-        if ((_currentPos.x > 0.5f && _currentScroll.normalizedPosition.x < 0.95f) ||
-            (_currentPos.x < 0.5f && _currentScroll.normalizedPosition.x > 0.05f))
+        if (_currentScroll != null && ((_currentPos.x > 0.5f && _currentScroll.normalizedPosition.x < 0.95f) ||
+            (_currentPos.x < 0.5f && _currentScroll.normalizedPosition.x > 0.05f)))
             Magnet.Target = _currentPos.x > 0.5f ? 0 : 1;
 
         if (_currentScroll != null)
@@ -54,6 +54,7 @@ public class DragSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
                 var current = Mathf.Abs(_startPos.x - eventData.position.x) > Mathf.Abs(_startPos.y - eventData.position.y);
                 if (current != _isVScroll)
                 {
+                    _isVScroll = current;
                     _switchTarget(current ? VTarget : HTarget, eventData);
                 }
             }

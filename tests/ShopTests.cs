@@ -55,6 +55,28 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ADragThatTurnsBeforeTheThresholdScrollsThePages()
+	{
+		using (var host = new HostSession(HostSession.NewDataPath()))
+		{
+			host.Do("click ButtonShop");
+			dynamic drag = host.Find("DragSelector")[0];
+			var events = host.Static("UnityEngine.EventSystems.EventSystem", "current");
+			dynamic At(float x, float y)
+			{
+				dynamic data = Activator.CreateInstance(host.Type("UnityEngine.EventSystems.PointerEventData"), new object[] { events });
+				data.position = (dynamic)Activator.CreateInstance(host.Type("UnityEngine.Vector2"), x, y);
+				return data;
+			}
+			drag.OnInitializePotentialDrag(At(500, 500));
+			drag.OnDrag(At(500, 520));
+			drag.OnDrag(At(470, 520));
+			drag.OnDrag(At(460, 520));
+			Assert.True((float)drag.VTarget.normalizedPosition.x > 0);
+		}
+	}
+
+	[Fact]
 	public void AStorePurchaseFailsUnpaidAndAddsTheGoldWhenPaid()
 	{
 		using (var host = new HostSession(HostSession.NewDataPath()))
