@@ -275,8 +275,9 @@ public class Gem:MonoBehaviour
 
             case AnimType.EndWin:
                 transform.position = new Vector3(transform.position.x, transform.parent.position.y, transform.position.z);
+                // Set while _anim still reads EndWin, so physics stays off; the general reset below is skipped.
                 anim = AnimType.NONE;
-                break;
+                return;
         }
 
         anim = AnimType.NONE;
