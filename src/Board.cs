@@ -126,7 +126,6 @@ public class Board : MonoBehaviour
 		{
 			map[tile.x, tile.y] = GemColor.None;
 			tile.placeGem(GemColor.None, true);
-			tile.gem = null;
 			tile.lastSwapped = false;
 		}
 		_setGem(size / 2, size / 2, GemColor.White, true);
@@ -295,7 +294,6 @@ public class Board : MonoBehaviour
 		{
 			BaseTileView tile = _tile(_move.tile0);
 			_setGem(tile.x, tile.y, GemColor.None, true);
-			tile.gem = null;
 		}
 		else
 		{

@@ -59,11 +59,12 @@ public class TileView : BaseTileView
 
     public override void placeGem(GemColor color, bool instant)
     {
-        // None removes the gem; the gem reference is not cleared here.
+        // None removes the gem and clears the reference, so a gem placed in the same frame is a new one.
         if (color == GemColor.None)
         {
             if (gem)
                 Destroy(gem.gameObject);
+            gem = null;
 
             return;
         }
