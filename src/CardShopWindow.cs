@@ -129,7 +129,7 @@ public class CardShopWindow : MonoBehaviour {
 
 	/// <summary>
 	/// Subscriptions live for the component's lifetime, not just while enabled, so events arriving
-	/// while hidden still update labels.
+	/// while hidden still update labels; OnDestroy removes them.
 	/// </summary>
 	void Start()
 	{
@@ -140,6 +140,17 @@ public class CardShopWindow : MonoBehaviour {
 		BuyCheerPopup.OnCheerBought += BuyCheerPopup_OnCheerBought;
 		AdController.OnRewardedLoaded += AdController_OnRewardedLoaded;
 		TabGemSorter.OnTabChaged += _updateUnlockedCount;
+	}
+
+	void OnDestroy()
+	{
+		GameController.OnPlayerChanged -= GameController_OnPlayerChanged;
+		I18N.OnLanguageChanged -= I18N_OnLanguageChanged;
+		OpenIABEventManager.consumePurchaseSucceededEvent -= OpenIABEventManager_consumePurchaseSucceededEvent;
+		BuyCardPopup.OnCardBought -= BuyCardPopup_OnCardBought;
+		BuyCheerPopup.OnCheerBought -= BuyCheerPopup_OnCheerBought;
+		AdController.OnRewardedLoaded -= AdController_OnRewardedLoaded;
+		TabGemSorter.OnTabChaged -= _updateUnlockedCount;
 	}
 
 	void BuyCardPopup_OnCardBought()

@@ -14,6 +14,10 @@ public class MenuWindow : MonoBehaviour {
 		SocketController.OnGetSavedData += new SocketController.GetSavedData (SocketController_OnGetSavedData);
 	}
 
+	void OnDestroy(){
+		SocketController.OnGetSavedData -= SocketController_OnGetSavedData;
+	}
+
 	void SocketController_OnGetSavedData (OnlinePlayer savedData)
 	{
 		PlayerControl.Player = GameController.instance.Player;
