@@ -44,9 +44,9 @@ public class Cheer : ScriptableObject
         set
         {
             if (value)
-                PlayerPrefs.SetInt(string.Format("Cheer_{0}_Flags", this.name), PlayerPrefs.GetInt(string.Format("CardSet_{0}_Flags", this.name), 0) | 1);
+                PlayerPrefs.SetInt(string.Format("Cheer_{0}_Flags", this.name), PlayerPrefs.GetInt(string.Format("Cheer_{0}_Flags", this.name), 0) | 1);
             else
-                PlayerPrefs.SetInt(string.Format("Cheer_{0}_Flags", this.name), PlayerPrefs.GetInt(string.Format("CardSet_{0}_Flags", this.name), 0) & ~1);
+                PlayerPrefs.SetInt(string.Format("Cheer_{0}_Flags", this.name), PlayerPrefs.GetInt(string.Format("Cheer_{0}_Flags", this.name), 0) & ~1);
         }
     }
 
