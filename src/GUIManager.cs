@@ -357,7 +357,7 @@ public class GUIManager : MonoBehaviour
 			{
 				players++;
 			}
-			_buttonAddPlayer.interactable = players < GameController.instance.deck.cards.Length;
+			_buttonAddPlayer.interactable = players < GameController.instance.deck.cards.Length / cards;
 
 		});
 		_buttonSubPlayer.onClick.AddListener(() =>
