@@ -78,7 +78,7 @@ public static class AIController
 
 				for (int k = 0; k < cards.Length; k++)
 				{
-					if (!(card == cards[k]))
+					if (card != cards[k])
 						continue;
 					cards [k].checkCard (ref board, pos.X, pos.Y, out val);
 					if (val > currentMax)
@@ -113,7 +113,7 @@ public static class AIController
 
 			for (int j = 0; j < cards.Length; j++)
 			{
-				if (!(card == cards[j]))
+				if (card != cards[j])
 					continue;
 
 				cards [j].checkCard (ref board, pos.X, pos.Y, out val);
@@ -148,7 +148,7 @@ public static class AIController
 
 			for (int j = 0; j < cards.Length; j++)
 			{
-				if (!(card == cards[j]))
+				if (card != cards[j])
 					continue;
 				
 				cards [j].checkCard (ref board, pos.X, pos.Y, out val);
@@ -216,7 +216,7 @@ public static class AIController
 
 				for (int k = 0; k < cards.Length; k++)
 				{
-					if (!(card == cards[k]))
+					if (card != cards[k])
 						continue;
 					cards [k].checkCard (ref board, pos.X, pos.Y, out val);
 					if (val > currentMax)
@@ -246,7 +246,7 @@ public static class AIController
 
 			for (int j = 0; j < cards.Length; j++)
 			{
-				if (!(card ==cards[j]))
+				if (card != cards[j])
 					continue;
 
 				cards [j].checkCard (ref board, pos.X, pos.Y, out val);
@@ -278,7 +278,7 @@ public static class AIController
 
 			for (int j = 0; j < cards.Length; j++)
 			{
-				if (!(card == cards[j]))
+				if (card != cards[j])
 					continue;
 				
 				cards [j].checkCard (ref board, pos.X, pos.Y, out val);

@@ -287,7 +287,7 @@ public class GUIManager : MonoBehaviour
 
 		for (int i = _nameContainer.childCount; i < _players; i++)
 		{
-			nameField = ((GameObject)Instantiate(_prefabNameField)).GetComponentInChildren<NameField>();
+			nameField = Instantiate(_prefabNameField).GetComponentInChildren<NameField>();
 			nameField.transform.SetParent(_nameContainer, false);
 			nameField.number = i + 1;
 		}
