@@ -49,8 +49,7 @@ public class CardSkin : ScriptableObject {
         get
         {
             // With no saved choice, the skin named "Default" counts as used.
-            var a = PlayerPrefs.GetString("CardSet_CurrentUsing", "Default");
-            return a == this.name;
+            return PlayerPrefs.GetString("CardSet_CurrentUsing", "Default") == this.name;
         }
         set
         {

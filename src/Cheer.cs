@@ -55,8 +55,7 @@ public class Cheer : ScriptableObject
         get
         {
             // There is no default cheer; an empty saved value means none is used.
-            var a = PlayerPrefs.GetString("Cheer_CurrentUsing", string.Empty);
-            return a == this.name;
+            return PlayerPrefs.GetString("Cheer_CurrentUsing", string.Empty) == this.name;
         }
         set
         {

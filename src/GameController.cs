@@ -259,8 +259,7 @@ public class GameController : MonoBehaviour
 		get { return Player.Gold; }
 		set
 		{
-			var gold = value + GoldProduct.GoldToAdd;
-			Player.Gold = gold;
+			Player.Gold = value + GoldProduct.GoldToAdd;
 			GoldProduct.GoldToAdd = 0;
 			var bf = new BinaryFormatter();
 			using (var file = File.Create(Application.persistentDataPath + "/player.player"))

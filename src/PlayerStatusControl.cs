@@ -64,8 +64,6 @@ public class PlayerStatusControl : MonoBehaviour
 		GoldText.enabled = false;
 		int endXp = _player.Experience + xp;//По прибыль опыта
 
-		int startGold = _player.Gold;
-		
 		_player.Gold += gold;//По прибыль золота
 
 		float startLevel = Player.LevelFromExp(_player.Experience);
@@ -75,7 +73,6 @@ public class PlayerStatusControl : MonoBehaviour
 		//Вычисляем между какими уровнями должно проходить 
 		float endLevel = Player.LevelFromExp(endXp);
 		endLevel += (endXp - Player.ExpToNextLevel((int)endLevel - 1)) / (float)(Player.ExpToNextLevel((int)endLevel) - Player.ExpToNextLevel((int)endLevel - 1));
-		float levelingTime = animTime;
 		
 
 		// Experience is stored before any animation runs, so the saved value is final even if the
@@ -104,7 +101,7 @@ public class PlayerStatusControl : MonoBehaviour
 
 		SoundManager.Play(fillSound);
 
-		yield return StartCoroutine(_addXp(startLevel, endLevel, levelingTime));
+		yield return StartCoroutine(_addXp(startLevel, endLevel, animTime));
 		yield return new WaitForSeconds(0.5f);
 		if((int)endLevel > (int)startLevel)
 		{

@@ -59,9 +59,8 @@ public class RandomCardSkin : CardSkin
     {
         get
         {
-            var a = PlayerPrefs.GetString("CardSet_CurrentUsing", "Default");
             // Stored as the literal "Random" because name changes with each pick.
-            return a == "Random";
+            return PlayerPrefs.GetString("CardSet_CurrentUsing", "Default") == "Random";
         }
         set
         {
