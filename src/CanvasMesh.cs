@@ -41,7 +41,7 @@ public class CanvasMesh : MaskableGraphic {
 		if(!Mesh)
 			return;
 		
-		var mf = GetComponent<CanvasRenderer>();
+		var canvasRenderer = GetComponent<CanvasRenderer>();
 		var rt = GetComponent<RectTransform>();
 		
 		// if no rect transform, rescue values from transform
@@ -92,8 +92,8 @@ public class CanvasMesh : MaskableGraphic {
 		}
 		m.SetTriangles(ts, 0);
 		
-		mf.Clear();
-		mf.SetMaterial(material ?? defaultMaterial, null);
-		mf.SetMesh(m);
+		canvasRenderer.Clear();
+		canvasRenderer.SetMaterial(material ?? defaultMaterial, null);
+		canvasRenderer.SetMesh(m);
 	}
 }

@@ -137,9 +137,9 @@ public class CheerShopControl : MonoBehaviour
 		// Gold equal to the price is enough; the popup performs the purchase.
 		if (GameController.instance.Player.Gold >= _cheer.Price)
 		{
-			var _window = GetComponentInParent<CardShopWindow> ().BuyCheerPopup;
-			_window.Cheer = _cheer;
-			_window.gameObject.SetActive (true);
+			var popup = GetComponentInParent<CardShopWindow> ().BuyCheerPopup;
+			popup.Cheer = _cheer;
+			popup.gameObject.SetActive (true);
 		}
 		else
 		{

@@ -161,7 +161,7 @@ public class PlayerStatusControl : MonoBehaviour
 	}
 
 	//Анимирует приход золота
-	private IEnumerator _addGold(int startLevel, int endLevel, float time)
+	private IEnumerator _addGold(int startGold, int endGold, float time)
 	{
 		float f = 0;
 		while(f < 1)
@@ -171,8 +171,8 @@ public class PlayerStatusControl : MonoBehaviour
 			{
 				f = 1f;
 			}
-			int currentLevel = (int)Mathf.Lerp(startLevel, endLevel, f);
-			_drawGoldText(currentLevel);
+			int currentGold = (int)Mathf.Lerp(startGold, endGold, f);
+			_drawGoldText(currentGold);
 			yield return null;
 		}
 	}

@@ -355,17 +355,17 @@ public class SoundManager : MonoBehaviour
         _sounds = new Dictionary<string, INamedClip>();
         var managers = FindObjectsOfType<SoundManager>();
         for (int i = 0; i < managers.Length; i++)
-        {   var soundPrefabList = managers[i].clips;
+        {   var clips = managers[i].clips;
             var clipPacks = managers[i].clipPacks;
-            for (var j = 0; j < soundPrefabList.Length; j++)
+            for (var j = 0; j < clips.Length; j++)
             {
-                if (!_sounds.ContainsKey(soundPrefabList[j].name))
+                if (!_sounds.ContainsKey(clips[j].name))
                 {
-                    _sounds.Add(soundPrefabList[j].name, soundPrefabList[j]);
+                    _sounds.Add(clips[j].name, clips[j]);
                 }
                 else
                 {
-                    Debug.LogWarning("Clip name \"" + soundPrefabList[j].name + "\" is used");
+                    Debug.LogWarning("Clip name \"" + clips[j].name + "\" is used");
                 }
             }
             for (var j = 0; j < clipPacks.Length; j++)
