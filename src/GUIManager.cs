@@ -241,8 +241,8 @@ public class GUIManager : MonoBehaviour
 		{
 			_players = value;
 			_textPlayerCount.text = value.ToString();
-			// The minus button is enabled only while more than 2 players are set.
-			_buttonSubPlayer.interactable = _players > 2;
+			// The minus button is enabled only while more than the minimum of players are set.
+			_buttonSubPlayer.interactable = _players > _minPlayers;
 		}
 	}
 
