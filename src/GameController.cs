@@ -8,7 +8,6 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using OptionalGUI;
 using Random = UnityEngine.Random;
 
 public class GameController : MonoBehaviour

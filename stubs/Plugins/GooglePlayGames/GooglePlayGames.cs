@@ -1,11 +1,6 @@
-// Stand-in for the namespaces GooglePlayGames and OptionalGUI that GameController.cs opens; the
-// game calls nothing in them.
+// Stand-in for the namespace GooglePlayGames that GameController.cs opens; the game calls nothing
+// in it.
 namespace GooglePlayGames
 {
 	public class PlayGamesPlatform { }
-}
-
-namespace OptionalGUI
-{
-	public class OptionalGUIMarker { }
 }
