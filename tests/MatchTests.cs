@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 5 and 6: setting up and playing a local match, and the board's rules.</summary>
+/// <summary>Setting up and playing a local match, and the board's rules.</summary>
 public class MatchTests
 {
 	static string Setup(HostSession host, int players, string mode = "ButtonPlayNormal")

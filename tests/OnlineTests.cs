@@ -4,7 +4,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>Job 11 and the post-game rewards of job 7: online play against the server's stand-in.</summary>
+/// <summary>Online play against the server's stand-in, and the post-game rewards.</summary>
 public class OnlineTests
 {
 	/// <summary>A deck of one card gives every player the straight card, so a match ends soon.</summary>

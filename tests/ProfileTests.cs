@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs 1 to 4: the menu's profile, the nickname, the settings and the languages.</summary>
+/// <summary>The menu's profile, the nickname, the settings and the languages.</summary>
 public class ProfileTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 8 to 10: the shop, the ad for gold and store purchases.</summary>
+/// <summary>The shop, the ad for gold and store purchases.</summary>
 public class ShopTests
 {
 	static string[] SkinRows(HostSession host)
