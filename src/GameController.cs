@@ -258,7 +258,9 @@ public class GameController : MonoBehaviour
 		get { return Player.Gold; }
 		set
 		{
-			Player.Gold = value + GoldProduct.GoldToAdd;
+			// Summed before Player is read, since its getter shows pending GoldToAdd and clears it.
+			var gold = value + GoldProduct.GoldToAdd;
+			Player.Gold = gold;
 			GoldProduct.GoldToAdd = 0;
 			var bf = new BinaryFormatter();
 			using (var file = File.Create(Application.persistentDataPath + "/player.player"))
