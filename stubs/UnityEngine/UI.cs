@@ -90,12 +90,11 @@ namespace UnityEngine.EventSystems
 
 	public class UIBehaviour : MonoBehaviour { }
 
-	/// <summary>Keeps the selected object; its ray cast reports the object under the pointer and its parents.</summary>
+	/// <summary>Its ray cast reports the object under the pointer and its parents. Selection is not kept: nothing reads it.</summary>
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
-		GameObject _selected;
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { _selected = selected; }
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { }
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> results)
 		{
 			for (var t = eventData.pointerCurrentRaycast.gameObject ? eventData.pointerCurrentRaycast.gameObject.transform : null; t != null; t = t.parent)
